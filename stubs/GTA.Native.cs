@@ -1,6 +1,5 @@
 // Stand-in for the script hook's GTA.Native namespace (ScriptHookVDotNet v2): the natives that the
 // scripts call, done on the stand-in's world, and the model and weapon names that they use.
-using System;
 
 namespace GTA.Native
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using FightClubV;
 using FightClubV.Menus;
 using GTA;
 using GTA.Math;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FightClubV.Menus;
 using GTA;
 using GTA.Math;
 using Xunit;
