@@ -104,7 +104,6 @@ namespace GTA
     {
         public MarkerType Type;
         public Vector3 Position;
-        public Vector3 Scale;
         public System.Drawing.Color Color;
     }
 
@@ -157,7 +156,7 @@ namespace GTA
 
         public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, System.Drawing.Color color)
         {
-            Markers.Add(new Marker { Type = type, Position = pos, Scale = scale, Color = color });
+            Markers.Add(new Marker { Type = type, Position = pos, Color = color });
         }
     }
 
