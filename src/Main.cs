@@ -421,8 +421,8 @@ namespace FightClubV
         }
 
         /// <summary>
-        /// Each call makes a new reader and output device that no field keeps. The shared mp3Reader
-        /// and waveChannel fields are overwritten.
+        /// Each call makes a new reader and output device that no field keeps; both are released
+        /// once the sound stops. The shared mp3Reader and waveChannel fields are overwritten.
         /// </summary>
         public static void PlayRoundStartSound()
         {
@@ -434,6 +434,7 @@ namespace FightClubV
                 // reaches Stopped, which FightMusicLoop uses to replay the track.
                 waveChannel.PadWithZeroes = false;
                 DirectSoundOut player = new DirectSoundOut();
+                ReleaseWhenStopped(player, waveChannel);
                 player.Init(waveChannel);
                 player.Play();
             }
@@ -449,9 +450,23 @@ namespace FightClubV
                 waveChannel.Volume = Settings.fightMusicVolume;
                 waveChannel.PadWithZeroes = false;
                 fightMusicPlayer = new DirectSoundOut();
+                ReleaseWhenStopped(fightMusicPlayer, waveChannel);
                 fightMusicPlayer.Init(waveChannel);
                 fightMusicPlayer.Play();
             }
+        }
+
+        /// <summary>
+        /// Disposes the output device, and the channel with its reader and open file, once playback
+        /// has stopped, at the end of the track or by Stop.
+        /// </summary>
+        private static void ReleaseWhenStopped(DirectSoundOut player, WaveChannel32 channel)
+        {
+            player.PlaybackStopped += (sender, e) =>
+            {
+                player.Dispose();
+                channel.Dispose(); // Disposes the reader too.
+            };
         }
 
         public static void StopFightMusic()

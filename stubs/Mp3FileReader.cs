@@ -38,5 +38,14 @@ namespace NAudio.Wave
         {
             return mpegFile.ReadSamples(buffer, offset, count);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                mpegFile.Dispose(); // Closes the file.
+            }
+            base.Dispose(disposing);
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace FightClubV.Scripts
         /// script. Each call replaces the previous guard.
         /// </summary>
         private static Ped entranceBodyguard;
+        private static bool greeted; // Whether the guard has greeted the player since the player came within one metre.
 
         public Entrance()
         {
@@ -28,6 +29,7 @@ namespace FightClubV.Scripts
             entranceBodyguard = World.CreatePed(PedHash.Bouncer01SMM, new Vector3(-7.192f, -1297.274f, 29.3461f), 84.0479f); // Create Ped outside Arena.
             entranceBodyguard.Weapons.Give(WeaponHash.Pistol, 100, true, false); // Give it a weapon.
             entranceBodyguard.StartScenarioInPlace("WORLD_HUMAN_GUARD_STAND", false); // Make ped act like a guard.
+            greeted = false; // A new guard greets the player afresh.
         }
 
         private void OnTick(object sender, EventArgs e)
@@ -38,7 +40,11 @@ namespace FightClubV.Scripts
                 // check runs every tick.
                 if (Game.Player.Character.Position.DistanceTo(Main.fightClubArenaEntrance) <= 1f)
                 {
-                    entranceBodyguard.PlayAmbientSpeech("GENERIC_HI", false); // Ped say greeting.
+                    if (!greeted) // Greet once, not on every tick the player stays.
+                    {
+                        entranceBodyguard.PlayAmbientSpeech("GENERIC_HI", false); // Ped say greeting.
+                        greeted = true;
+                    }
                     Utils.DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to enter Fight Club."); // Display helptext near entrance.
                     if (Game.IsControlJustPressed(0, GTA.Control.Context))
                     {
@@ -53,6 +59,10 @@ namespace FightClubV.Scripts
                         Script.Wait(1000);
                         Game.FadeScreenIn(500); // Fade the screen back in after we are inside.
                     }
+                }
+                else
+                {
+                    greeted = false; // The player stepped away, so the guard greets again on return.
                 }
             }
         }
